@@ -1195,7 +1195,7 @@ namespace CSDownloader
                     while(nTimeoutCount < 30)
                     {
                         Thread.Sleep(100);
-                        nCRCBytesRead = comm.Read(ref sResponse, 1);
+                        nCRCBytesRead = comm.Read(ref sCRCResponse, 2);
 
                         if (nCRCBytesRead > 0)
                         {
