@@ -459,9 +459,9 @@ namespace CSDownloader
         {
             Trace.WriteLine("+treeViewDirList_AfterSelect");
 
-            // For a folder under a drive node this path holds a doubled backslash, such as
-            // "C:\\Tools", because the drive text already ends in one.
-            String sBinPath = treeViewDirList.SelectedNode.FullPath.ToString();
+            // For a folder under a drive node FullPath doubles the drive's separator, such as
+            // "C:\\Tools" or "/\tmp"; the path is used collapsed.
+            String sBinPath = CollapseDriveSeparator(treeViewDirList.SelectedNode.FullPath);
 
             #region open/closed file images
             // Only folder nodes switch icons; drive nodes keep theirs.
@@ -492,13 +492,22 @@ namespace CSDownloader
         {
             if (listBoxFileList.SelectedItem != null)
             {
-                // FullPath joins node texts with a backslash, and a drive node's text already ends
-                // in one. So "C:\\Tools" + "\" + "fw.bin" gives "C:\\Tools\fw.bin", and the
-                // Replace collapses the doubled backslash to "C:\Tools\fw.bin".
+                // "C:\\Tools" + "\" + "fw.bin" gives "C:\\Tools\fw.bin", collapsed to
+                // "C:\Tools\fw.bin"; "/\tmp\fw.bin" becomes "/tmp\fw.bin".
                 String sFilePath = treeViewDirList.SelectedNode.FullPath.ToString() + "\\" + listBoxFileList.SelectedItem.ToString();
-                String sNewFilePath = sFilePath.Replace("\\\\", "\\");
+                String sNewFilePath = CollapseDriveSeparator(sFilePath);
                 comboBoxFileName.Text = sNewFilePath;
             }
+        }
+
+        /// <summary>
+        /// FullPath joins node texts with a backslash, and a drive node's text already ends in a
+        /// separator, so the drive's separator is doubled: "C:\\Tools", or "/\tmp" where the
+        /// drive is "/", which Mono rejects as a malformed UNC path. Gives "C:\Tools" and "/tmp".
+        /// </summary>
+        private static string CollapseDriveSeparator(string sPath)
+        {
+            return sPath.Replace("\\\\", "\\").Replace("/\\", "/");
         }
 
         //method to return the subdirectories from a directory
@@ -510,7 +519,7 @@ namespace CSDownloader
             Trace.WriteLine("+EnumerateDirectory");
             try
             {
-                DirectoryInfo rootDir = new DirectoryInfo(parentNode.FullPath + "\\");
+                DirectoryInfo rootDir = new DirectoryInfo(CollapseDriveSeparator(parentNode.FullPath + "\\"));
                 if (parentNode.Nodes.Count > 0)
                 {
                     parentNode.Nodes[0].Remove();
@@ -542,7 +551,7 @@ namespace CSDownloader
             Trace.WriteLine("+EnumerateDirectoryPath");
             try
             {
-                DirectoryInfo rootDir = new DirectoryInfo(parentNode.FullPath + "\\");
+                DirectoryInfo rootDir = new DirectoryInfo(CollapseDriveSeparator(parentNode.FullPath + "\\"));
                 bool bPathFound = false;
                 foreach (DirectoryInfo dir in rootDir.GetDirectories())
                 {
@@ -735,11 +744,11 @@ namespace CSDownloader
             {
                 if (iExeMode == EXEMODE_FLASH)
                 {
-                    String sDownloadFile = comboBoxFileName.Text.ToUpper();
+                    String sDownloadFile = comboBoxFileName.Text;
 
-                    // The extension test runs on the upper-cased path. Windows paths are
-                    // case-insensitive, so the upper-cased name still opens the file.
-                    if (sDownloadFile.EndsWith(".BIN"))
+                    // The extension test runs on the upper-cased name; the file is opened under
+                    // its name as it stands, as a case-sensitive file system needs.
+                    if (sDownloadFile.ToUpper().EndsWith(".BIN"))
                     {
                         textBoxMessages.Text += (sDownloadFile + "\r\n");
                         DialogResult drFlashMessage;
@@ -787,9 +796,9 @@ namespace CSDownloader
                 }
                 else if (iExeMode == EXEMODE_BOOT)
                 {
-                    String sDownloadBootFile = comboBoxFileName.Text.ToUpper();
+                    String sDownloadBootFile = comboBoxFileName.Text;
 
-                    if (sDownloadBootFile.EndsWith(".PBT"))
+                    if (sDownloadBootFile.ToUpper().EndsWith(".PBT"))
                     {
                         textBoxMessages.Text += (sDownloadBootFile + "\r\n");
                         DialogResult drBootMessage;
