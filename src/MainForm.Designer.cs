@@ -455,12 +455,14 @@ namespace CSDownloader
             // 
             // backgroundWorkerFlash
             // 
+            this.backgroundWorkerFlash.WorkerSupportsCancellation = true;
             this.backgroundWorkerFlash.DoWork += new System.ComponentModel.DoWorkEventHandler(this.backgroundWorkerFlash_DoWork);
             this.backgroundWorkerFlash.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(this.backgroundWorkerFlash_ProgressChanged);
             this.backgroundWorkerFlash.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.backgroundWorkerFlash_RunWorkerCompleted);
             // 
             // backgroundWorkerBoot
             // 
+            this.backgroundWorkerBoot.WorkerSupportsCancellation = true;
             this.backgroundWorkerBoot.DoWork += new System.ComponentModel.DoWorkEventHandler(this.backgroundWorkerBoot_DoWork);
             this.backgroundWorkerBoot.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(this.backgroundWorkerBoot_RunWorkerCompleted);
             // 

@@ -644,9 +644,14 @@ namespace CSDownloader
             textBoxResponse.Text = "";
         }
 
+        /// <summary>
+        /// Only the running worker is busy; CancelAsync on the idle one is reset by its next
+        /// RunWorkerAsync.
+        /// </summary>
         private void buttonCancel_Click(object sender, EventArgs e)
         {
-
+            backgroundWorkerFlash.CancelAsync();
+            backgroundWorkerBoot.CancelAsync();
         }
 
         private void buttonSetup_Click(object sender, EventArgs e)
@@ -1492,6 +1497,12 @@ namespace CSDownloader
                         iPacketCount = 0;
                         for (long lPacketCount = 0; lPacketCount < SECTOR_SIZE; lPacketCount += PACKET_SIZE)
                         {
+                            // Cancel stops the download between packets, as an unacknowledged
+                            // erase does.
+                            if (bw.CancellationPending)
+                            {
+                                eErr = State.ABORT;
+                            }
                             if (eErr != State.DOWNLOAD_OK)
                             {
                                 break;
@@ -1665,10 +1676,10 @@ namespace CSDownloader
         }
 
         /// <summary>
-        /// The while body runs at most once, and CancellationPending is read only before the
-        /// download starts. Only InvalidOperationException is caught here. BackgroundWorker stores
-        /// any other exception in the completion event's Error, and RunWorkerCompleted still runs
-        /// and re-enables the GUI. Always returns 0.
+        /// The while body runs at most once. CancellationPending is read before the download
+        /// starts and between packets in DownloadBinaryFile. Only InvalidOperationException is
+        /// caught here. BackgroundWorker stores any other exception in the completion event's
+        /// Error, and RunWorkerCompleted still runs and re-enables the GUI. Always returns 0.
         /// </summary>
         int ProcessFlashDownload(System.ComponentModel.BackgroundWorker bw, String sFileName)
         {
@@ -1730,7 +1741,7 @@ namespace CSDownloader
         /// any acknowledgement. A 1000-byte file goes as three 256-byte packets (768 bytes) and one
         /// 232-byte remainder.
         /// </summary>
-        private void DownloadBoot(String sFileName)
+        private void DownloadBoot(BackgroundWorker bw, String sFileName)
         {
             Trace.WriteLine("+DownloadBoot");
             FileInfo theFile = new FileInfo(sFileName);
@@ -1749,7 +1760,8 @@ namespace CSDownloader
                 return;
             }
 
-            while (iPacketCount < fileLength)
+            // Cancel stops the packets that are not yet sent.
+            while (iPacketCount < fileLength && !bw.CancellationPending)
             {
                 byte[] byteFromFile;
 
@@ -1814,7 +1826,7 @@ namespace CSDownloader
 
                 while (!bw.CancellationPending)
                 {
-                    DownloadBoot(sFileName);
+                    DownloadBoot(bw, sFileName);
                     AppendText("File downloaded.\r\n");
                     AppendText("Wait Printer Reset.\r\n");
                     Thread.Sleep(15000);
