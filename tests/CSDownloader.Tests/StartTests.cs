@@ -93,6 +93,20 @@ namespace CSDownloader.Tests
         }
 
         [Fact]
+        public void AConfigurationThatCannotBeReadKeepsTheOneBefore()
+        {
+            using (Workspace ws = new Workspace("usb,/dev/ttyUSB1,38400,OFF"))
+            {
+                ws.Start();
+                foreach (string sConfig in new[] { "", "LPT,/dev/lp0,9600,OFF", "COM,,9600,OFF", "COM,COM2,fast,OFF", "COM,COM2" })
+                {
+                    Workspace.Comm.SetSerialConfiguration(sConfig);
+                    Assert.Equal("USB,/dev/ttyUSB1,38400,OFF", Workspace.Comm.GetCurrentConfigString());
+                }
+            }
+        }
+
+        [Fact]
         public void IniFileReadsEmptyForWhatIsMissingAndWritesIntoItsSection()
         {
             using (Workspace ws = new Workspace("COM,COM1,9600,OFF"))
