@@ -49,12 +49,13 @@ namespace CSDownloader
         {
             Trace.WriteLine("+SetSerialConfiguration " + sConfig);
             string[] sFields = sConfig.Split(',');
+            string sType = sFields[0].Trim().ToUpper();
             int iBaudRate;
 
-            if (sFields.Length >= 3 && (sFields[0].Trim().ToUpper() == "USB" || sFields[0].Trim().ToUpper() == "COM")
+            if (sFields.Length >= 3 && (sType == "USB" || sType == "COM")
                 && sFields[1].Trim() != "" && int.TryParse(sFields[2].Trim(), out iBaudRate) && iBaudRate > 0)
             {
-                m_sType = sFields[0].Trim().ToUpper();
+                m_sType = sType;
                 m_sPortName = sFields[1].Trim();
                 m_iBaudRate = iBaudRate;
             }
