@@ -544,19 +544,22 @@ namespace CSDownloader
         // Method to traverse directories and expand path.
         public TreeNode EnumerateDirectoryPath(TreeNode parentNode, string path)
         {
-            // Rebuilds one level below parentNode and recurses into each subfolder whose name
-            // occurs in path after position 0, using a case-sensitive substring match. This opens
-            // the tree down to the folder in path. Other subfolders get a "" child to be filled on
-            // expand; nodes on the path get theirs from the recursion.
+            // Rebuilds one level below parentNode and recurses into the subfolder whose name is
+            // path's folder at that depth, matched case-sensitively. This opens the tree down to
+            // the folder in path. Other subfolders get a "" child to be filled on expand; nodes on
+            // the path get theirs from the recursion.
             Trace.WriteLine("+EnumerateDirectoryPath");
             try
             {
                 DirectoryInfo rootDir = new DirectoryInfo(CollapseDriveSeparator(parentNode.FullPath + "\\"));
                 bool bPathFound = false;
+                // "C:\Tools\fw" gives "C:", "Tools", "fw" and "/tmp/fw" gives "", "tmp", "fw": the
+                // drive node is level 0, so a subfolder of parentNode is at parentNode.Level + 1.
+                string[] sPathFolders = path.Split('\\', '/');
                 foreach (DirectoryInfo dir in rootDir.GetDirectories())
                 {
-                    // Match on name of directory not a path..
-                    if (path.IndexOf(dir.Name) > 0)
+                    // Match on name of directory at its depth in path.
+                    if (parentNode.Level + 1 < sPathFolders.Length && sPathFolders[parentNode.Level + 1] == dir.Name)
                     {
                         Trace.WriteLine(dir.Name);
                         // Traverse path for a match.

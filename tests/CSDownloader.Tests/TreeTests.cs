@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -52,22 +53,48 @@ namespace CSDownloader.Tests
             return node.Nodes.Cast<TreeNode>().Single(n => n.Text == sText);
         }
 
+        private static IEnumerable<TreeNode> AllNodes(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(AllNodes(n.Nodes)));
+        }
+
+        /// <summary>
+        /// The tree ends at sFolder with sFiles listed, and no folder off the way to it was opened.
+        /// </summary>
+        private static void AssertOpenedAt(Workspace ws, string sFolder, params string[] sFiles)
+        {
+            TreeNode selected = Tree(ws).SelectedNode;
+            Assert.Equal(sFolder, PathOf(selected));
+            Assert.Equal(sFiles, Files(ws));
+            List<TreeNode> onTheWay = new List<TreeNode>();
+            for (TreeNode node = selected; node != null; node = node.Parent)
+            {
+                onTheWay.Add(node);
+            }
+            Assert.Empty(AllNodes(Tree(ws).Nodes).Where(n => n.IsExpanded && !onTheWay.Contains(n)).Select(n => n.FullPath));
+        }
+
         [Fact]
         public void StartFlashAndBootOpenTheTreeAtTheCurrentFolderWithItsFiles()
         {
             using (Workspace ws = Make())
             {
+                // Below a folder named bin, as the root folder /bin is named.
+                string sCurrent = Path.Combine(ws.Dir, "bin", "fw");
+                Directory.CreateDirectory(sCurrent);
+                foreach (string sName in new[] { "Startup.ini", "fw.bin", "boot.pbt" })
+                {
+                    File.Copy(Path.Combine(ws.Dir, sName), Path.Combine(sCurrent, sName));
+                }
+                Directory.SetCurrentDirectory(sCurrent);
                 ws.Start();
-                Assert.Equal(ws.Dir, PathOf(Tree(ws).SelectedNode));
-                Assert.Equal(new[] { "boot.pbt" }, Files(ws));
+                AssertOpenedAt(ws, sCurrent, "boot.pbt");
 
                 ws.Click("buttonFlash");
-                Assert.Equal(ws.Dir, PathOf(Tree(ws).SelectedNode));
-                Assert.Equal(new[] { "fw.bin" }, Files(ws));
+                AssertOpenedAt(ws, sCurrent, "fw.bin");
 
                 ws.Click("buttonBoot");
-                Assert.Equal(ws.Dir, PathOf(Tree(ws).SelectedNode));
-                Assert.Equal(new[] { "boot.pbt" }, Files(ws));
+                AssertOpenedAt(ws, sCurrent, "boot.pbt");
             }
         }
 
@@ -119,12 +146,14 @@ namespace CSDownloader.Tests
         {
             using (Workspace ws = Make())
             {
+                // fw's name is part of fwFolder's.
+                Directory.CreateDirectory(Path.Combine(ws.Dir, "fw"));
                 ws.Start();
-                string sFile = Path.Combine(ws.Dir, "fwFolder", "y.pbt");
+                ws.Click("buttonFlash");
+                string sFile = Path.Combine(ws.Dir, "fwFolder", "x.bin");
                 Workspace.Field<ComboBox>(ws.Form, "comboBoxFileName").Text = sFile;
                 ws.Call("ListDirectory2", Tree(ws), sFile);
-                Assert.Equal(Path.Combine(ws.Dir, "fwFolder"), PathOf(Tree(ws).SelectedNode));
-                Assert.Equal(new[] { "y.pbt" }, Files(ws));
+                AssertOpenedAt(ws, Path.Combine(ws.Dir, "fwFolder"), "x.bin");
             }
         }
 
