@@ -755,8 +755,9 @@ namespace CSDownloader
                     String sDownloadFile = comboBoxFileName.Text;
 
                     // The extension test runs on the upper-cased name; the file is opened under
-                    // its name as it stands, as a case-sensitive file system needs.
-                    if (sDownloadFile.ToUpper().EndsWith(".BIN"))
+                    // its name as it stands, as a case-sensitive file system needs. A name that
+                    // does not exist is refused like one of the wrong type.
+                    if (sDownloadFile.ToUpper().EndsWith(".BIN") && File.Exists(sDownloadFile))
                     {
                         textBoxMessages.Text += (sDownloadFile + "\r\n");
                         DialogResult drFlashMessage;
@@ -806,7 +807,7 @@ namespace CSDownloader
                 {
                     String sDownloadBootFile = comboBoxFileName.Text;
 
-                    if (sDownloadBootFile.ToUpper().EndsWith(".PBT"))
+                    if (sDownloadBootFile.ToUpper().EndsWith(".PBT") && File.Exists(sDownloadBootFile))
                     {
                         textBoxMessages.Text += (sDownloadBootFile + "\r\n");
                         DialogResult drBootMessage;
@@ -1277,9 +1278,10 @@ namespace CSDownloader
         /// mode switch. BOOTMODE_OK waits 1 s and checks the flash size. FLASHSIZE_OK moves to
         /// ERASE_OK, which here means ready to erase and write the file. Then come DOWNLOAD_OK, an
         /// optional CRC step, RESET_PRINTER and EXIT. Every failure state goes to EXIT without
-        /// resetting the printer.
+        /// resetting the printer. Gives the state that led to EXIT: RESET_PRINTER when the
+        /// download went through, otherwise the failure.
         /// </summary>
-        void DownloadFlash(BackgroundWorker bw, String FileName)
+        State DownloadFlash(BackgroundWorker bw, String FileName)
         {
             Trace.WriteLine("+DownloadFlash");
             FileInfo theFile = new FileInfo(FileName);
@@ -1297,9 +1299,11 @@ namespace CSDownloader
             }
 
             State eState = State.START;
+            State eLastState = eState;
 
             while (eState != State.EXIT)
             {
+                eLastState = eState;
                 switch (eState)
                 {
                     case State.START:
@@ -1432,6 +1436,7 @@ namespace CSDownloader
                 }
             }
             Trace.WriteLine("-DownloadFlash");
+            return eLastState;
         }
 
         /// <summary>
@@ -1596,7 +1601,7 @@ namespace CSDownloader
 
                                     if(sRXString[0] == (int)Communications.ASCIIFunc.NAK)
                                     {
-                                        Trace.WriteLine("DownloadBinaryFile Got NAK on sector cmd: {0}", sSendSectorCommand);
+                                        Trace.WriteLine(string.Format("DownloadBinaryFile Got NAK on sector cmd: {0}", sSendSectorCommand));
                                     }
                                     else
                                     {
@@ -1682,7 +1687,8 @@ namespace CSDownloader
         /// The while body runs at most once. CancellationPending is read before the download
         /// starts and between packets in DownloadBinaryFile. Only InvalidOperationException is
         /// caught here. BackgroundWorker stores any other exception in the completion event's
-        /// Error, and RunWorkerCompleted still runs and re-enables the GUI. Always returns 0.
+        /// Error, and RunWorkerCompleted still runs and re-enables the GUI. Returns the State
+        /// that DownloadFlash gave, or 0 (START) when it did not run to its end.
         /// </summary>
         int ProcessFlashDownload(System.ComponentModel.BackgroundWorker bw, String sFileName)
         {
@@ -1695,7 +1701,7 @@ namespace CSDownloader
 
                 while (!bw.CancellationPending)
                 {
-                    DownloadFlash(bw, sFileName);
+                    iRetVal = (int)DownloadFlash(bw, sFileName);
                     break;
                 }
                 Trace.WriteLine("Goodbye from worker");
@@ -1715,6 +1721,15 @@ namespace CSDownloader
         private void backgroundWorkerFlash_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             Trace.WriteLine("+backgroundWorkerFlash_RunWorkerCompleted");
+            // Only a download that reached the printer reset went through.
+            if (e.Error != null)
+            {
+                AppendText("Flash download failed: " + e.Error.Message + "\r\n");
+            }
+            else if ((State)e.Result != State.RESET_PRINTER)
+            {
+                AppendText("Flash download failed: " + (State)e.Result + "\r\n");
+            }
             AppendText("Flash download exited.\r\n");
 
             CommEnableGUI();
@@ -1857,6 +1872,10 @@ namespace CSDownloader
 
         private void backgroundWorkerBoot_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                AppendText("Boot download failed: " + e.Error.Message + "\r\n");
+            }
             AppendText("Boot download exited.\r\n");
             CommEnableGUI();
         }

@@ -161,7 +161,7 @@ namespace CSDownloader.Tests
         }
 
         [Fact]
-        public void SendRefusesAFileOfTheWrongTypeAndAClosedPort()
+        public void SendRefusesAFileOfTheWrongTypeAMissingFileAndAClosedPort()
         {
             using (Workspace ws = new Workspace("COM,{port},9600,ON"))
             {
@@ -173,6 +173,18 @@ namespace CSDownloader.Tests
                 ChooseFlash(ws, WriteFile(ws, "boot.pbt", new byte[256]));
                 ws.Click("buttonSend");
                 Assert.EndsWith("Browse for file.\r\n", ws.Status);
+
+                // A typed name that does not exist is refused before the question box.
+                foreach (string sMode in new[] { "buttonFlash", "buttonBoot" })
+                {
+                    ws.Click(sMode);
+                    Workspace.Field<ComboBox>(ws.Form, "comboBoxFileName").Text = Path.Combine(ws.Dir, sMode == "buttonFlash" ? "missing.bin" : "missing.pbt");
+                    using (Workspace.WhenDialog(f => f.DialogResult = DialogResult.OK))
+                    {
+                        ws.Click("buttonSend");
+                    }
+                    Assert.EndsWith("Browse for file.\r\n", ws.Status);
+                }
 
                 ws.Click("toolStripButtonClosePrinter");
                 ChooseFlash(ws, Path.Combine(ws.Dir, "fw.bin"));

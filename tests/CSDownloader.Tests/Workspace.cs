@@ -95,9 +95,9 @@ namespace CSDownloader.Tests
 
         /// <summary>
         /// The next modal dialog, a question box or FormConfigComm, is handed to answer once it
-        /// shows.
+        /// shows. Disposing the timer given back stops the wait for one that may not come.
         /// </summary>
-        public static void WhenDialog(Action<Form> answer)
+        public static System.Windows.Forms.Timer WhenDialog(Action<Form> answer)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 100;
@@ -114,6 +114,7 @@ namespace CSDownloader.Tests
                 }
             };
             timer.Start();
+            return timer;
         }
 
         /// <summary>
