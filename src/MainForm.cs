@@ -282,12 +282,12 @@ namespace CSDownloader
 
         private void buttonFileBrowse_Click(object sender, EventArgs e)
         {
-            OpenFileDialog savefile = new OpenFileDialog( );
+            OpenFileDialog openFileDialog = new OpenFileDialog( );
 
-            if (savefile.ShowDialog() == DialogResult.OK)
+            if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
-                comboBoxFileName.Text = savefile.FileName;
-                ListDirectory2(treeViewDirList, comboBoxFileName.Text);
+                comboBoxFileName.Text = openFileDialog.FileName;
+                ListDirectoryPath(treeViewDirList, comboBoxFileName.Text);
             }
         }
 
@@ -305,7 +305,7 @@ namespace CSDownloader
         {
             Trace.WriteLine("+InitTree");
             String sCurrentDir = Directory.GetCurrentDirectory();
-            ListDirectory2(treeViewDirList, sCurrentDir);
+            ListDirectoryPath(treeViewDirList, sCurrentDir);
             Trace.WriteLine("-InitTree");
         }
 
@@ -316,9 +316,9 @@ namespace CSDownloader
         /// rest get a "" child so they show an expand glyph and load on demand. Any exception
         /// silently ends the loop, keeping the drives added so far.
         /// </summary>
-        private void ListDirectory2(TreeView treeView, string path)
+        private void ListDirectoryPath(TreeView treeView, string path)
         {
-            Trace.WriteLine("+ListDirectory2");
+            Trace.WriteLine("+ListDirectoryPath");
             treeView.Nodes.Clear();
 
             try
@@ -363,10 +363,10 @@ namespace CSDownloader
             catch (Exception)
             {
             }
-            Trace.WriteLine("-ListDirectory2");
+            Trace.WriteLine("-ListDirectoryPath");
         }
         /// <summary>
-        /// Same drive list as ListDirectory2, but every drive stays collapsed with a "" child.
+        /// Same drive list as ListDirectoryPath, but every drive stays collapsed with a "" child.
         /// </summary>
         private void ListDirectory(TreeView treeView, string path)
         {
@@ -978,43 +978,43 @@ namespace CSDownloader
                 // the second pass below fills it.
                 while (j < iNumSymbols)
                 {
-                    char ul = commandString[j++];
+                    char cSymbol = commandString[j++];
 
-                    if (ul == '\\')
+                    if (cSymbol == '\\')
                     {
                         UInt32 ulData = 0;
                         String sData = "";
 
-                        ul = commandString[j++];
-                        sData += ul;
-                        if ((ul >= 'a') && (ul <= 'f'))
+                        cSymbol = commandString[j++];
+                        sData += cSymbol;
+                        if ((cSymbol >= 'a') && (cSymbol <= 'f'))
                         {
-                            ulData = (UInt32)((ul - 'a') + 10);
+                            ulData = (UInt32)((cSymbol - 'a') + 10);
                         }
-                        else if ((ul >= 'A') && (ul <= 'F'))
+                        else if ((cSymbol >= 'A') && (cSymbol <= 'F'))
                         {
-                            ulData = (UInt32)((ul - 'A') + 10);
+                            ulData = (UInt32)((cSymbol - 'A') + 10);
                         }
-                        else if ((ul >= '0') && (ul <= '9'))
+                        else if ((cSymbol >= '0') && (cSymbol <= '9'))
                         {
-                            ulData = (UInt32)(ul - '0');
+                            ulData = (UInt32)(cSymbol - '0');
                         }
 
                         ulData *= 16;
 
-                        ul = commandString[j++];
-                        sData += ul;
-                        if ((ul >= 'a') && (ul <= 'f'))
+                        cSymbol = commandString[j++];
+                        sData += cSymbol;
+                        if ((cSymbol >= 'a') && (cSymbol <= 'f'))
                         {
-                            ulData += (UInt32)((ul - 'a') + 10);
+                            ulData += (UInt32)((cSymbol - 'a') + 10);
                         }
-                        else if ((ul >= 'A') && (ul <= 'F'))
+                        else if ((cSymbol >= 'A') && (cSymbol <= 'F'))
                         {
-                            ulData += (UInt32)((ul - 'A') + 10);
+                            ulData += (UInt32)((cSymbol - 'A') + 10);
                         }
-                        else if ((ul >= '0') && (ul <= '9'))
+                        else if ((cSymbol >= '0') && (cSymbol <= '9'))
                         {
-                            ulData += (UInt32)(ul - '0');
+                            ulData += (UInt32)(cSymbol - '0');
                         }
 
                         ulData &= 0xff;
@@ -1033,54 +1033,54 @@ namespace CSDownloader
 
                 while (j < iNumSymbols)
                 {
-                    char ul = commandString[j++];
+                    char cSymbol = commandString[j++];
 
-                    if (ul == '\\')
+                    if (cSymbol == '\\')
                     {
-                        byte ulData = 0;
+                        byte ucData = 0;
                         String sData = "";
-                        ul = commandString[j++];
-                        sData += ul;
-                        if ((ul >= 'a') && (ul <= 'f'))
+                        cSymbol = commandString[j++];
+                        sData += cSymbol;
+                        if ((cSymbol >= 'a') && (cSymbol <= 'f'))
                         {
-                            ulData = (byte)((ul - 'a') + 10);
+                            ucData = (byte)((cSymbol - 'a') + 10);
                         }
-                        else if ((ul >= 'A') && (ul <= 'F'))
+                        else if ((cSymbol >= 'A') && (cSymbol <= 'F'))
                         {
-                            ulData = (byte)((ul - 'A') + 10);
+                            ucData = (byte)((cSymbol - 'A') + 10);
                         }
-                        else if ((ul >= '0') && (ul <= '9'))
+                        else if ((cSymbol >= '0') && (cSymbol <= '9'))
                         {
-                            ulData = (byte)(ul - '0');
+                            ucData = (byte)(cSymbol - '0');
                         }
 
                         // Compound assignment on a byte narrows implicitly. The high nibble is at
                         // most 15 * 16 = 240, and "FF" gives 240 + 15 = 255, so no value
                         // overflows.
-                        ulData *= 16;
+                        ucData *= 16;
 
-                        ul = commandString[j++];
-                        sData += ul;
-                        if ((ul >= 'a') && (ul <= 'f'))
+                        cSymbol = commandString[j++];
+                        sData += cSymbol;
+                        if ((cSymbol >= 'a') && (cSymbol <= 'f'))
                         {
-                            ulData += (byte)((ul - 'a') + 10);
+                            ucData += (byte)((cSymbol - 'a') + 10);
                         }
-                        else if ((ul >= 'A') && (ul <= 'F'))
+                        else if ((cSymbol >= 'A') && (cSymbol <= 'F'))
                         {
-                            ulData += (byte)((ul - 'A') + 10);
+                            ucData += (byte)((cSymbol - 'A') + 10);
                         }
-                        else if ((ul >= '0') && (ul <= '9'))
+                        else if ((cSymbol >= '0') && (cSymbol <= '9'))
                         {
-                            ulData += (byte)(ul - '0');
+                            ucData += (byte)(cSymbol - '0');
                         }
 
-                        byteOutputPacket[i] = ulData;
+                        byteOutputPacket[i] = ucData;
                         i++;
                     }
                     else
                     {
                         // Only the low 8 bits of the character are kept.
-                        byteOutputPacket[i] = (byte)ul;
+                        byteOutputPacket[i] = (byte)cSymbol;
                         i++;
                     }
                 }
@@ -1154,7 +1154,7 @@ namespace CSDownloader
         {
             State eErr = State.FLASHSIZE_OK;
             String sCmd = "\\1D\\01";
-            Int32 iNumFaxhSectors = 0;
+            Int32 iNumFlashSectors = 0;
 
             string sResponse = WriteAndWaitForAnswer(sCmd, 1);
 
@@ -1175,16 +1175,16 @@ namespace CSDownloader
                     // count is that value + 1: a reply of 0x3F means 64 sectors. With no valid
                     // reply the count stays 0, which fails the check below for any file of one
                     // sector or more.
-                    iNumFaxhSectors = (int)sResponse[0] + 1;
-                    Trace.WriteLine("Max Sectors: " + iNumFaxhSectors);
+                    iNumFlashSectors = (int)sResponse[0] + 1;
+                    Trace.WriteLine("Max Sectors: " + iNumFlashSectors);
                 }
             }
 
-            if (iNumFaxhSectors < m_iNumFileSectors)
+            if (iNumFlashSectors < m_iNumFileSectors)
             {
                 eErr = State.FLASHSIZE_TOO_SMALL;
                 Trace.WriteLine("CheckFlashSize: FLASHSIZE_TOO_SMALL");
-                Trace.WriteLine("MaxSectors: " + iNumFaxhSectors + " FileSectors: " + m_iNumFileSectors);
+                Trace.WriteLine("MaxSectors: " + iNumFlashSectors + " FileSectors: " + m_iNumFileSectors);
             }
 
             return eErr;

@@ -152,7 +152,7 @@ namespace CSDownloader.Tests
                 ws.Click("buttonFlash");
                 string sFile = Path.Combine(ws.Dir, "fwFolder", "x.bin");
                 Workspace.Field<ComboBox>(ws.Form, "comboBoxFileName").Text = sFile;
-                ws.Call("ListDirectory2", Tree(ws), sFile);
+                ws.Call("ListDirectoryPath", Tree(ws), sFile);
                 AssertOpenedAt(ws, Path.Combine(ws.Dir, "fwFolder"), "x.bin");
             }
         }
