@@ -351,7 +351,7 @@ namespace CSDownloader
 
                     if (path.IndexOf(s.Name) != -1)
                     {
-                        TreeNode fullPathChildNode = EnumerateDirectoryPath(rootNode, path);
+                        EnumerateDirectoryPath(rootNode, path);
                         rootNode.Expand();
                     }
                     else
@@ -494,9 +494,8 @@ namespace CSDownloader
             {
                 // "C:\\Tools" + "\" + "fw.bin" gives "C:\\Tools\fw.bin", collapsed to
                 // "C:\Tools\fw.bin"; "/\tmp\fw.bin" becomes "/tmp\fw.bin".
-                String sFilePath = treeViewDirList.SelectedNode.FullPath.ToString() + "\\" + listBoxFileList.SelectedItem.ToString();
-                String sNewFilePath = CollapseDriveSeparator(sFilePath);
-                comboBoxFileName.Text = sNewFilePath;
+                String sFilePath = treeViewDirList.SelectedNode.FullPath + "\\" + listBoxFileList.SelectedItem.ToString();
+                comboBoxFileName.Text = CollapseDriveSeparator(sFilePath);
             }
         }
 
@@ -576,7 +575,7 @@ namespace CSDownloader
                         {
                             childNode.ImageIndex = childNode.SelectedImageIndex = (int)TreeImages.OpenFolder;
                             treeViewDirList.SelectedNode = childNode;
-                            Trace.WriteLine(treeViewDirList.SelectedNode.FullPath.ToString());
+                            Trace.WriteLine(treeViewDirList.SelectedNode.FullPath);
                         }
                         bPathFound = true;
                     }
@@ -968,9 +967,7 @@ namespace CSDownloader
 
                 int j = 0;
                 UInt32 i = 0;
-                string commandString = sCommand;
-
-                int iNumSymbols = commandString.Length;
+                int iNumSymbols = sCommand.Length;
 
                 Trace.WriteLine("WriteCommand: " + sCommand);
 
@@ -978,46 +975,12 @@ namespace CSDownloader
                 // the second pass below fills it.
                 while (j < iNumSymbols)
                 {
-                    char cSymbol = commandString[j++];
+                    char cSymbol = sCommand[j++];
 
                     if (cSymbol == '\\')
                     {
-                        UInt32 ulData = 0;
-                        String sData = "";
-
-                        cSymbol = commandString[j++];
-                        sData += cSymbol;
-                        if ((cSymbol >= 'a') && (cSymbol <= 'f'))
-                        {
-                            ulData = (UInt32)((cSymbol - 'a') + 10);
-                        }
-                        else if ((cSymbol >= 'A') && (cSymbol <= 'F'))
-                        {
-                            ulData = (UInt32)((cSymbol - 'A') + 10);
-                        }
-                        else if ((cSymbol >= '0') && (cSymbol <= '9'))
-                        {
-                            ulData = (UInt32)(cSymbol - '0');
-                        }
-
-                        ulData *= 16;
-
-                        cSymbol = commandString[j++];
-                        sData += cSymbol;
-                        if ((cSymbol >= 'a') && (cSymbol <= 'f'))
-                        {
-                            ulData += (UInt32)((cSymbol - 'a') + 10);
-                        }
-                        else if ((cSymbol >= 'A') && (cSymbol <= 'F'))
-                        {
-                            ulData += (UInt32)((cSymbol - 'A') + 10);
-                        }
-                        else if ((cSymbol >= '0') && (cSymbol <= '9'))
-                        {
-                            ulData += (UInt32)(cSymbol - '0');
-                        }
-
-                        ulData &= 0xff;
+                        // The two hex digits that follow make one byte.
+                        j += 2;
                         i++;
                     }
                     else
@@ -1033,14 +996,12 @@ namespace CSDownloader
 
                 while (j < iNumSymbols)
                 {
-                    char cSymbol = commandString[j++];
+                    char cSymbol = sCommand[j++];
 
                     if (cSymbol == '\\')
                     {
                         byte ucData = 0;
-                        String sData = "";
-                        cSymbol = commandString[j++];
-                        sData += cSymbol;
+                        cSymbol = sCommand[j++];
                         if ((cSymbol >= 'a') && (cSymbol <= 'f'))
                         {
                             ucData = (byte)((cSymbol - 'a') + 10);
@@ -1059,8 +1020,7 @@ namespace CSDownloader
                         // overflows.
                         ucData *= 16;
 
-                        cSymbol = commandString[j++];
-                        sData += cSymbol;
+                        cSymbol = sCommand[j++];
                         if ((cSymbol >= 'a') && (cSymbol <= 'f'))
                         {
                             ucData += (byte)((cSymbol - 'a') + 10);
@@ -1131,17 +1091,13 @@ namespace CSDownloader
                 }
                 else
                 {
-                    // The hex string and per-character lines are for the trace only; sRtn is
-                    // returned unchanged.
-                    String sRetHexString = "";
-
+                    // The per-character lines are for the trace only; sRtn is returned unchanged.
                     char[] theCharArray = sRtn.ToCharArray();
 
                     foreach (char asChar in theCharArray)
                     {
                         int iAscii = System.Convert.ToInt32(asChar);
                         String sHexVal = String.Format("{0:X}", iAscii);
-                        sRetHexString += sHexVal + " ";
                         String sTrace = "WriteAndWaitForAnswer Hex value of response is: " + sHexVal;
                         Trace.WriteLine(sTrace);
                     }
@@ -1175,7 +1131,7 @@ namespace CSDownloader
                     // count is that value + 1: a reply of 0x3F means 64 sectors. With no valid
                     // reply the count stays 0, which fails the check below for any file of one
                     // sector or more.
-                    iNumFlashSectors = (int)sResponse[0] + 1;
+                    iNumFlashSectors = sResponse[0] + 1;
                     Trace.WriteLine("Max Sectors: " + iNumFlashSectors);
                 }
             }
@@ -1290,8 +1246,7 @@ namespace CSDownloader
             // The sector count is the file length / 65536, and only an exact multiple is accepted.
             // 196608 bytes gives 3 sectors; 200000 bytes gives 0. With 0 sectors the size check
             // passes and DownloadBinaryFile sends no sectors.
-            m_iNumFileSectors = fileLength;
-            m_iNumFileSectors /= SECTOR_SIZE;
+            m_iNumFileSectors = fileLength / SECTOR_SIZE;
 
             if ((fileLength % SECTOR_SIZE) > 0)
             {
@@ -1452,9 +1407,6 @@ namespace CSDownloader
 
             if (File.Exists(fileName))
             {
-                FileInfo theFile = new FileInfo(fileName);
-                long fileSize = theFile.Length;
-                theFile = null;
                 int iPacketCount = 0;
                 byte ucPacketLowByte;
                 byte ucPacketHighByte;
@@ -1541,7 +1493,6 @@ namespace CSDownloader
                                 Trace.WriteLine("Write falure on packet command: " + sSendSectorCommand);
                             }
                             
-                            String sToPrintString = "";
                             // The reader is never repositioned, so file sector j is always the
                             // bytes at j * 65536, matching flash sector j. A short read sends no
                             // data but still waits for a reply.
@@ -1549,11 +1500,6 @@ namespace CSDownloader
 
                             if (byteFromFile.Length == PACKET_SIZE)
                             {
-                                for (int s = 0; s < PACKET_SIZE; s++)
-                                {
-                                    sToPrintString += (char)byteFromFile[s];
-                                }
-                                
                                 if (comm.Write(byteFromFile, PACKET_SIZE) == PACKET_SIZE)
                                 {
                                     Trace.WriteLine("Sent packet: " + lPacketCount.ToString());
@@ -1709,7 +1655,7 @@ namespace CSDownloader
             }
             catch (InvalidOperationException ex)
             {
-                Trace.WriteLine("Caught Exception in ProcessFlashDownload " + ex.StackTrace.ToString());
+                Trace.WriteLine("Caught Exception in ProcessFlashDownload " + ex.StackTrace);
             }
             return iRetVal;
         }
@@ -1858,7 +1804,7 @@ namespace CSDownloader
             }
             catch (InvalidOperationException ex)
             {
-                Trace.WriteLine("Caught Exception in ProcessBootDownload " + ex.StackTrace.ToString());
+                Trace.WriteLine("Caught Exception in ProcessBootDownload " + ex.StackTrace);
             }
             return iRetVal;
         }
